@@ -1,0 +1,17 @@
+using System.Configuration;
+
+namespace Torrimex.Navsuite.SetupProperties
+{
+	/// <summary>
+	/// The program's settings; SystemTimeZone is string.Empty when none is set.
+	/// </summary>
+	public class GlobalProperties
+	{
+		public static readonly GlobalProperties Instance = new GlobalProperties();
+
+		public string SystemTimeZone
+		{
+			get {return ConfigurationManager.AppSettings["SystemTimeZone"] ?? string.Empty;}
+		}
+	}
+}
