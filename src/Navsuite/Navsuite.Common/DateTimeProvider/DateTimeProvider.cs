@@ -59,7 +59,7 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
                         {
                             try
                             {
-                                _EnableToSetSystemTimeFromChannel = (bool)value;
+                                _EnableToSetSystemTimeFromChannel = Convert.ToBoolean(value);
                             }
                             catch { }
                         }
