@@ -8,7 +8,7 @@ using Torrimex.Navsuite.EventMediatorPublishableEvents;
 namespace Torrimex.Navsuite.Example
 {
 	/// <summary>
-	/// A Navsuite program's part with NSDateTime. Arguments, a channel's data: [time zone] [UTC error in seconds].
+	/// A Navsuite program's part with NSDateTime; arguments: a channel's time zone and UTC error in seconds.
 	/// </summary>
 	public class Program
 	{
@@ -19,16 +19,10 @@ namespace Torrimex.Navsuite.Example
 			_DateTime.CheckSystemTimeZone();
 			StartUpEvents.Instance.StartupComplete = true;
 			Print("Started");
-			if (args.Length > 0)
-			{
-				EventMediatorFacade.Publish(new SystemTimeZoneChangedEventArgs(args[0]));
-				Print("Zone changed");
-			}
-			if (args.Length > 1)
-			{
-				_DateTime.UtcError = long.Parse(args[1]) * TimeSpan.TicksPerSecond;
-				Print("UTC error");
-			}
+			EventMediatorFacade.Publish(new SystemTimeZoneChangedEventArgs(args[0]));
+			Print("Zone changed");
+			_DateTime.UtcError = long.Parse(args[1]) * TimeSpan.TicksPerSecond;
+			Print("UTC error");
 			DateTime local = _DateTime.ToLocal(new DateTime(2026, 7, 1, 12, 0, 0, DateTimeKind.Utc));
 			Console.WriteLine("12:00 UTC = {0:t} local = {1:t} UTC", local, _DateTime.ToUtc(local));
 		}

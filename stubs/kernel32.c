@@ -1,5 +1,5 @@
-/* Stand-in for Windows' kernel32.dll SetSystemTime and SetTimeZoneInformation under Mono:
- * the zone becomes the process's TZ; the clock is left alone, a valid time answers true. */
+/* Stand-in for kernel32.dll's SetSystemTime and SetTimeZoneInformation under Mono:
+ * a zone becomes the process's TZ; the clock is left alone. */
 #include <stdint.h>
 #include <stdlib.h>
 #include <time.h>
@@ -9,7 +9,7 @@ typedef struct
 	uint16_t wYear, wMonth, wDayOfWeek, wDay, wHour, wMinute, wSecond, wMilliseconds;
 } SYSTEMTIME;
 
-/* up to StandardName, the zone's id */
+/* up to StandardName */
 typedef struct
 {
 	int32_t Bias;
@@ -18,12 +18,7 @@ typedef struct
 
 int SetSystemTime(const SYSTEMTIME *st)
 {
-	struct tm t = { 0 };
-	t.tm_year = st->wYear - 1900;
-	t.tm_mon = st->wMonth - 1;
-	t.tm_mday = st->wDay;
-	timegm(&t);
-	return st->wYear >= 1601 && t.tm_mon == st->wMonth - 1 && t.tm_mday == st->wDay
+	return st->wYear >= 1601 && st->wMonth - 1u < 12 && st->wDay - 1u < 31
 		&& st->wHour < 24 && st->wMinute < 60 && st->wSecond < 60 && st->wMilliseconds < 1000;
 }
 

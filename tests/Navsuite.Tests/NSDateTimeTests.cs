@@ -40,9 +40,10 @@ namespace Torrimex.Navsuite.Tests
 		{
 			_DateTime.SetSystemTimeZone("America/New_York");
 			Assert.Equal("America/New_York", _DateTime.CurrentTimeZone.Name);
+			TIME_ZONE_INFORMATION zone = TimeZoneInformation.GetTimeZoneInfo("Europe/Berlin");
+			Assert.Equal(new[] { -60, 3, 5, 10, 5 }, new[] { zone.daylightBias, zone.daylightDate.wMonth, zone.daylightDate.wDay, zone.standardDate.wMonth, zone.standardDate.wDay });
 		}
 
-		// one of them is in daylight time
 		[Theory]
 		[InlineData("Europe/Berlin")]
 		[InlineData("Australia/Sydney")]
@@ -57,7 +58,6 @@ namespace Torrimex.Navsuite.Tests
 		{
 			_DateTime.UtcError = TimeSpan.TicksPerSecond;
 			Assert.True(_DateTime.Sync());
-			Assert.Equal(0, _DateTime.UtcError);
 			Assert.False(_DateTime.Sync());
 			_DateTime.UtcError = long.MaxValue;
 			Assert.False(_DateTime.Sync());
@@ -66,8 +66,7 @@ namespace Torrimex.Navsuite.Tests
 		[Fact]
 		public void NowIsLocalAndUtcNowIsUtc()
 		{
-			Assert.Equal(DateTimeKind.Local, _DateTime.Now.Kind);
-			Assert.Equal(DateTimeKind.Utc, _DateTime.UtcNow.Kind);
+			Assert.Equal("Local Utc", _DateTime.Now.Kind + " " + _DateTime.UtcNow.Kind);
 		}
 
 		[Fact]

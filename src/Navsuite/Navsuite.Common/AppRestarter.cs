@@ -6,7 +6,7 @@ using System.Reflection;
 namespace Torrimex.Navsuite.Common
 {
 	/// <summary>
-	/// Restarts the program at once: starts its entry assembly again with the same arguments, then ends this process with its exit code.
+	/// Restarts the program: runs its entry assembly again with the same arguments and exits with its exit code.
 	/// </summary>
 	public class AppRestarter
 	{
@@ -15,9 +15,7 @@ namespace Torrimex.Navsuite.Common
 		public void RequestApplicationRestart(bool prImmediately)
 		{
 			string arguments = string.Join(" ", Environment.GetCommandLineArgs().Skip(1).Select(a => "\"" + a + "\""));
-			ProcessStartInfo start = new ProcessStartInfo(Assembly.GetEntryAssembly().Location, arguments);
-			start.UseShellExecute = false;
-			Process restarted = Process.Start(start);
+			Process restarted = Process.Start(new ProcessStartInfo(Assembly.GetEntryAssembly().Location, arguments) { UseShellExecute = false });
 			restarted.WaitForExit();
 			Environment.Exit(restarted.ExitCode);
 		}

@@ -21,7 +21,7 @@ namespace Torrimex.Navsuite.Common
 	}
 
 	/// <summary>
-	/// A time zone of the system's time zone database.
+	/// A time zone of the system's database.
 	/// </summary>
 	public class TimeZoneInformation
 	{
@@ -55,7 +55,7 @@ namespace Torrimex.Navsuite.Common
 		/// <summary>Minutes east of UTC in daylight time.</summary>
 		public int DaylightBias
 		{
-			get {return StandardBias + DaylightDelta(_Zone);}
+			get {return StandardBias + DaylightDelta(_Zone, out _);}
 		}
 
 		public static TIME_ZONE_INFORMATION GetTimeZoneInfo(string prName)
@@ -65,7 +65,12 @@ namespace Torrimex.Navsuite.Common
 			info.bias = -(int)zone.BaseUtcOffset.TotalMinutes;
 			info.standardName = zone.Id;
 			info.daylightName = zone.DaylightName;
-			info.daylightBias = -DaylightDelta(zone);
+			info.daylightBias = -DaylightDelta(zone, out TimeZoneInfo.AdjustmentRule rule);
+			if (rule != null)
+			{
+				info.daylightDate = Transition(rule.DaylightTransitionStart, rule.DateStart.Year);
+				info.standardDate = Transition(rule.DaylightTransitionEnd, rule.DateEnd.Year);
+			}
 			return info;
 		}
 
@@ -74,18 +79,35 @@ namespace Torrimex.Navsuite.Common
 			return TimeZoneInfo.FindSystemTimeZoneById(prName).IsDaylightSavingTime(DateTime.UtcNow);
 		}
 
-		/// <summary>Minutes that daylight time adds, by the rule in force today.</summary>
-		private static int DaylightDelta(TimeZoneInfo prZone)
+		/// <summary>Minutes that daylight time adds by prRule, the daylight rule of today or next.</summary>
+		private static int DaylightDelta(TimeZoneInfo prZone, out TimeZoneInfo.AdjustmentRule prRule)
 		{
 			DateTime today = DateTime.UtcNow.Date;
+			prRule = null;
 			foreach (TimeZoneInfo.AdjustmentRule rule in prZone.GetAdjustmentRules())
 			{
-				if (rule.DateStart <= today && today <= rule.DateEnd)
+				if (today <= rule.DateEnd && rule.DaylightDelta != TimeSpan.Zero)
 				{
+					prRule = rule;
 					return (int)rule.DaylightDelta.TotalMinutes;
 				}
 			}
 			return 0;
+		}
+
+		/// <summary>A yearly transition, Win32's way: wDay the month's week, 5 the last.</summary>
+		private static SYSTEMTIME Transition(TimeZoneInfo.TransitionTime prTime, int prYear)
+		{
+			DateTime date = new DateTime(prYear, prTime.Month, prTime.IsFixedDateRule ? prTime.Day : 1);
+			SYSTEMTIME time = new SYSTEMTIME(date + prTime.TimeOfDay.TimeOfDay);
+			time.wYear = 0;
+			time.wDay = (ushort)(date.AddDays(7).Month != date.Month ? 5 : (date.Day + 6) / 7);
+			if (!prTime.IsFixedDateRule)
+			{
+				time.wDayOfWeek = (ushort)prTime.DayOfWeek;
+				time.wDay = (ushort)prTime.Week;
+			}
+			return time;
 		}
 	}
 }

@@ -5,7 +5,6 @@ namespace Torrimex.Navsuite.EventMediatorInterface
 	/// <summary>
 	/// Marks a method that the event mediator calls with the events of the given type.
 	/// </summary>
-	[AttributeUsage(AttributeTargets.Method)]
 	public class EventHandlerAttribute : Attribute
 	{
 		public EventHandlerAttribute(Type prEventType)

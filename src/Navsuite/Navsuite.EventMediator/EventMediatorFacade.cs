@@ -7,12 +7,11 @@ using Torrimex.Navsuite.EventMediatorInterface;
 namespace Torrimex.Navsuite.EventMediator
 {
 	/// <summary>
-	/// Hands a published event to the subscribers' methods marked with its type, its properties as their arguments.
+	/// Hands a published event to the subscribers' methods marked with its type, its properties as arguments.
 	/// </summary>
 	public static class EventMediatorFacade
 	{
 		private static List<object> _Subscribers = new List<object>();
-		private const BindingFlags _Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase;
 
 		public static void Subscribe(object prSubscriber)
 		{
@@ -24,12 +23,12 @@ namespace Torrimex.Navsuite.EventMediator
 			Type eventType = prEvent.GetType();
 			foreach (object subscriber in _Subscribers)
 			{
-				foreach (MethodInfo method in subscriber.GetType().GetMethods(_Members))
+				foreach (MethodInfo method in subscriber.GetType().GetMethods())
 				{
-					EventHandlerAttribute attribute = (EventHandlerAttribute)Attribute.GetCustomAttribute(method, typeof(EventHandlerAttribute));
+					EventHandlerAttribute attribute = method.GetCustomAttribute<EventHandlerAttribute>();
 					if (attribute != null && attribute.EventType == eventType)
 					{
-						method.Invoke(subscriber, Array.ConvertAll(method.GetParameters(), p => eventType.GetProperty(p.Name, _Members).GetValue(prEvent, null)));
+						method.Invoke(subscriber, Array.ConvertAll(eventType.GetProperties(), p => p.GetValue(prEvent, null)));
 					}
 				}
 			}

@@ -7,6 +7,6 @@ namespace Torrimex.Navsuite.TraceLoggingFilters
 	/// </summary>
 	public static class TraceLogFilters
 	{
-		public static TraceLogFilter SystemTimeSettingMonitor = new TraceLogFilter("SystemTimeSettingMonitor", "System time and zone setting");
+		public static TraceLogFilter SystemTimeSettingMonitor = new TraceLogFilter("SystemTimeSettingMonitor", "System time setting");
 	}
 }

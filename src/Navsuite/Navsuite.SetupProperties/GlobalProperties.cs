@@ -3,7 +3,7 @@ using System.Configuration;
 namespace Torrimex.Navsuite.SetupProperties
 {
 	/// <summary>
-	/// The program's settings; SystemTimeZone is string.Empty when none is set.
+	/// The program's settings.
 	/// </summary>
 	public class GlobalProperties
 	{
