@@ -73,7 +73,7 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
             bool.TryParse(ConfigurationManager.AppSettings["EnableToSetSystemTimeFromChannel"], out _EnableToSetSystemTimeFromChannel);
             CheckRegistry();
 
-			EventMediatorFacade.Subscribe( (object) this );
+			EventMediatorFacade.Subscribe( this );
 		}
 		#endregion
 
@@ -100,11 +100,11 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
             TimeZoneInformation timeZone = TimeZoneInformation.CurrentTimeZone;
             if (TimeZoneInformation.IsDayLightSaving(timeZone.Name))
             {
-                _CurrentBias = (double)(timeZone.DaylightBias);
+                _CurrentBias = timeZone.DaylightBias;
             }
             else
             {
-                _CurrentBias = (double)(timeZone.StandardBias);
+                _CurrentBias = timeZone.StandardBias;
             }          
 
         }
