@@ -81,14 +81,12 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
 
         public void CheckSystemTimeZone()
         {
-            TIME_ZONE_INFORMATION newZone;
-
             TraceLogFilter.WriteLine(TraceLevel.Verbose, "Expected TimeZone: " + GlobalProperties.Instance.SystemTimeZone + "  Actual TimeZone: " + TimeZoneInformation.CurrentTimeZone.Name);
 
             if (GlobalProperties.Instance.SystemTimeZone != string.Empty && TimeZoneInformation.CurrentTimeZone.Name != GlobalProperties.Instance.SystemTimeZone)
             {
                 TraceLogFilter.WriteLine(TraceLevel.Warning, "Expected TimeZone: " + GlobalProperties.Instance.SystemTimeZone + "  Actual TimeZone: " + TimeZoneInformation.CurrentTimeZone.Name);
-                newZone = TimeZoneInformation.GetTimeZoneInfo(GlobalProperties.Instance.SystemTimeZone);
+                TIME_ZONE_INFORMATION newZone = TimeZoneInformation.GetTimeZoneInfo(GlobalProperties.Instance.SystemTimeZone);
                 SetSystemTimeZone(newZone);
                 if (!StartUpEvents.Instance.StartupComplete && CheckConditionsToSetSystemTime() == true)
                 {
@@ -235,8 +233,7 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
 		{
 			get 
             {
-                DateTime lt = DateTime.UtcNow;
-                return new DateTime(lt.AddMinutes(_CurrentBias).Ticks, DateTimeKind.Local);
+                return new DateTime(DateTime.UtcNow.AddMinutes(_CurrentBias).Ticks, DateTimeKind.Local);
             }
 		}
 
@@ -245,8 +242,7 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
             switch (dt.Kind)
             {
                 case DateTimeKind.Local:
-                    DateTime utcdt1 = new DateTime(dt.Ticks, DateTimeKind.Utc);
-                    return utcdt1.AddMinutes(-1 * _CurrentBias);
+                    return new DateTime(dt.Ticks, DateTimeKind.Utc).AddMinutes(-1 * _CurrentBias);
                 case DateTimeKind.Utc:
                     return dt;
                 default:
@@ -262,8 +258,7 @@ namespace Torrimex.Navsuite.Common.DateTimeProvider
                 case DateTimeKind.Local:
                     return dt;
                 case DateTimeKind.Utc:
-                    DateTime localdt2 = new DateTime(dt.Ticks, DateTimeKind.Local);
-                    return localdt2.AddMinutes(_CurrentBias);
+                    return new DateTime(dt.Ticks, DateTimeKind.Local).AddMinutes(_CurrentBias);
                 default:
                     return new DateTime(dt.Ticks, DateTimeKind.Local);
             }
