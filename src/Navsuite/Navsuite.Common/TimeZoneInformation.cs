@@ -101,8 +101,11 @@ namespace Torrimex.Navsuite.Common
 			DateTime date = new DateTime(prYear, prTime.Month, prTime.IsFixedDateRule ? prTime.Day : 1);
 			SYSTEMTIME time = new SYSTEMTIME(date + prTime.TimeOfDay.TimeOfDay);
 			time.wYear = 0;
-			time.wDay = (ushort)(date.AddDays(7).Month != date.Month ? 5 : (date.Day + 6) / 7);
-			if (!prTime.IsFixedDateRule)
+			if (prTime.IsFixedDateRule)
+			{
+				time.wDay = (ushort)(date.AddDays(7).Month != date.Month ? 5 : (date.Day + 6) / 7);
+			}
+			else
 			{
 				time.wDayOfWeek = (ushort)prTime.DayOfWeek;
 				time.wDay = (ushort)prTime.Week;
